@@ -97,14 +97,15 @@ public sealed class CrapsGame
                 bool dontPassWin = BetType == CrapsBetType.DontPass;
                 bool passLoses = BetType == CrapsBetType.PassLine;
                 string message = "Seven Out! " + (dontPassWin ? "Don't Pass wins!" : "Pass Line loses!");
+                int point = Point;
 
                 // Round ends after a 7, so return to ComeOut.
                 Phase = CrapsPhase.ComeOut;
                 Point = 0;
 
                 // The result is built after the reset, so phase and point are written in directly.
-                // The point field carries 7 here.
-                return new CrapsRollResult(d1, d2, sum, CrapsPhase.Point, 7, dontPassWin, passLoses, true, false, message);
+                // The point field carries the point that was in play.
+                return new CrapsRollResult(d1, d2, sum, CrapsPhase.Point, point, dontPassWin, passLoses, true, false, message);
             }
             else
             {

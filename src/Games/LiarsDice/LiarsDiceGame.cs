@@ -73,8 +73,9 @@ public sealed class LiarsDiceGame
     /// </summary>
     public void StartNewRound()
     {
-        // Players with no dice are skipped so eliminated players hold no stale dice.
-        foreach (var player in _players.Where(p => p.DiceCount > 0))
+        // Every player rolls, so eliminated players with no dice end with an empty list and hold
+        // no stale dice.
+        foreach (var player in _players)
         {
             player.RollDice(_roller);
         }

@@ -117,6 +117,10 @@ public sealed class ShipCaptainCrewTurn
             CargoDice = _roller.RollMany(2, DiceType.D6);
         }
 
+        // The table shows the Ship, Captain and Crew held so far, in that order, then this roll's
+        // other dice.
+        new[] { HasShip ? 6 : 0, HasCaptain ? 5 : 0, HasCrew ? 4 : 0 }.Where(d => d > 0).Concat(CargoDice).ToArray().CopyTo(_dice, 0);
+
         // A thrown roll leaves the count unchanged, since the decrement comes last.
         RollsRemaining--;
     }
