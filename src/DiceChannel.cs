@@ -39,8 +39,9 @@ public sealed class DiceChannel : IDiceChannel
         });
         // Linked so that either the caller's token or Stop cancels the filler.
         _cts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
-        // Filling starts immediately, so values are produced even before anyone reads.
-        _fillTask = Task.Run(() => FillChannelAsync(_cts.Token), _cts.Token);
+        // Filling starts immediately, so values are produced even before anyone reads. The token is
+        // left out of Task.Run, so a cancel before the start still completes the writer.
+        _fillTask = Task.Run(() => FillChannelAsync(_cts.Token));
     }
 
     /// <summary>
