@@ -168,7 +168,6 @@ public class RpgTests
     [InlineData(97, 60, 0, "FAILURE")]
     [InlineData(100, 60, 0, "FUMBLE")]
     [InlineData(96, 40, 0, "FUMBLE")]
-    [InlineData(2, 10, -20, "FAILURE")]
     [InlineData(1, 10, -20, "CRITICAL SUCCESS")]
     public void PercentileSystem_grades_the_roll_against_the_skill(int roll, int skill, int modifier, string level)
     {
@@ -179,6 +178,12 @@ public class RpgTests
         Assert.Equal(level == "FUMBLE", result.IsCriticalFailure);
         Assert.Equal(level == "CRITICAL SUCCESS", result.IsCriticalSuccess);
         Assert.Equal([DiceType.D100], scripted.Asked);
+    }
+
+    [Fact]
+    public void PercentileSystem_clamps_the_modified_skill_at_one()
+    {
+        Assert.EndsWith("(skill 10 + mod -20 = 1) -> FAILURE", new PercentileSystem(Rpg(2)).RollCheck(10, -20).Description);
     }
 
     [Fact]
