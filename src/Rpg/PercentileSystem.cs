@@ -42,7 +42,7 @@ public sealed class PercentileSystem
         bool isCritical = roll == 1 || roll <= (effectiveSkill / 5) && roll <= 5;
         // Below skill 50 any roll of 96 to 100 fumbles; at 50 or more only 100 does. A fumble is
         // reported only when the roll also fails.
-        bool isFumble = roll >= 96 && (effectiveSkill < 50 || roll == 100);
+        bool isFumble = roll >= 96 && (effectiveSkill < 50 || roll == 100) && roll > effectiveSkill;
 
         // The success bands are tested from narrowest to widest, so the first match is the best
         // level that applies. Moving a branch would let a wider band hide a narrower one.

@@ -123,6 +123,7 @@ public class RpgTests
         Assert.Equal(12, check.Total);
         Assert.EndsWith("-> SUCCESS (Margin +0)", check.Description);
         Assert.EndsWith("-> FAILURE (Margin -1)", new GurpsSystem(Rpg(4, 4, 4)).RollSkillCheck(11).Description);
+        Assert.EndsWith("-> FAILURE (Margin 0)", new GurpsSystem(Rpg(6, 6, 5)).RollSkillCheck(17).Description);
 
         var damage = new GurpsSystem(Rpg(1)).RollDamage("1d6-3");
         Assert.Equal(1, damage.Total);
