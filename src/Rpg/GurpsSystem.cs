@@ -20,11 +20,12 @@ public sealed class GurpsSystem(IRpgDiceRoller? rpgRoller = null)
         var isCritSuccess = IsCriticalSuccess(totalRoll, targetNumber);
         var isCritFailure = IsCriticalFailure(totalRoll, targetNumber);
 
-        // Standard GURPS success: roll must be <= target number and below 17 (or successful crit override)
+        // Standard GURPS success: roll must be <= target number and below 17 (or successful crit
+        // override)
         var isSuccess = !isCritFailure && (isCritSuccess || totalRoll <= targetNumber && totalRoll < 17);
 
         // Margin is target minus roll, so positive means success by that much; a failure shows its
-        // margin unsigned, negative unless a 17 failed at a target of 17 or more.
+        // margin as it stands, negative unless a 17 failed at a target of 17 or more.
         var outcome = isCritSuccess ? $"CRITICAL SUCCESS (Margin {margin:+0;-0})"
             : isCritFailure ? $"CRITICAL FAILURE (Margin {margin})"
                             : isSuccess ? $"SUCCESS (Margin +{margin})"
