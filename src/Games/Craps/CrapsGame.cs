@@ -51,9 +51,9 @@ public sealed class CrapsGame
             if (sum == 7 || sum == 11)
             {
                 bool passWin = BetType == CrapsBetType.PassLine;
-                bool dontPassWin = BetType == CrapsBetType.DontPass;
+                bool dontPassLoses = BetType == CrapsBetType.DontPass;
                 string message = $"Natural {sum}! {(passWin ? "Pass Line wins!" : "Don't Pass loses!")}";
-                return new CrapsRollResult(d1, d2, sum, Phase, Point, passWin, dontPassWin, false, false, message);
+                return new CrapsRollResult(d1, d2, sum, Phase, Point, passWin, dontPassLoses, false, false, message);
             }
             else if (sum == 2 || sum == 3 || sum == 12)
             {
@@ -80,7 +80,7 @@ public sealed class CrapsGame
             if (sum == Point)
             {
                 bool passWin = BetType == CrapsBetType.PassLine;
-                bool dontPassWin = BetType == CrapsBetType.DontPass;
+                bool dontPassLoses = BetType == CrapsBetType.DontPass;
                 string message = $"Point {Point} hit! {(passWin ? "Pass Line wins!" : "Don't Pass loses!")}";
 
                 // Round ends after a win, so return to ComeOut.
@@ -90,7 +90,7 @@ public sealed class CrapsGame
                 // The state is reset to ComeOut and 0 before returning. The result still reports
                 // the Point phase and the point that was hit, so callers see the state the roll
                 // was made in.
-                return new CrapsRollResult(d1, d2, sum, CrapsPhase.Point, sum, passWin, dontPassWin, false, true, message);
+                return new CrapsRollResult(d1, d2, sum, CrapsPhase.Point, sum, passWin, dontPassLoses, false, true, message);
             }
             else if (sum == 7)
             {
