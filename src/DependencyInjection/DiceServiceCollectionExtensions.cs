@@ -45,7 +45,7 @@ public static class DiceServiceCollectionExtensions
         // The factory captures dieType per registration, so calling this twice for one TDice adds
         // two descriptors and the last one resolved wins.
         services.Add(new ServiceDescriptor(typeof(IDiceRoller<TDice>),
-            sp => new TypedDiceRoller<TDice>(dieType, sp.GetService<IDiceRoller>()!), lifetime));
+            sp => new TypedDiceRoller<TDice>(dieType, sp.GetService<IDiceRoller>()), lifetime));
         return services;
     }
 
